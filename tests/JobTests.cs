@@ -121,14 +121,14 @@ public class JobTests : IDisposable
 	public void LevelNeedsMoreThanTheIntervalAndColourChangesStopShrinkingUnderThree()
 	{
 		GlobalConst.score = 20;
-		GlobalConst.updateIntervalgeneration();
+		GlobalConst.updateIntervalGeneration();
 		Assert.Equal(1, GlobalConst.level);
 		GlobalConst.score = 20.5f;
-		GlobalConst.updateIntervalgeneration();
+		GlobalConst.updateIntervalGeneration();
 		Assert.Equal(2, GlobalConst.level);
 		GlobalConst.intervalChanges = 2.9f;
 		GlobalConst.score = 42;
-		GlobalConst.updateIntervalgeneration();
+		GlobalConst.updateIntervalGeneration();
 		Assert.Equal(3, GlobalConst.level);
 		Assert.Equal(2.9f, GlobalConst.intervalChanges);
 	}

@@ -35,7 +35,7 @@ public class AI : MonoBehaviour
 						Destroy(cubes[i]);
 						GlobalConst.score++;
 						scoreText.text = "Score: "+GlobalConst.score;
-						GlobalConst.updateIntervalgeneration();
+						GlobalConst.updateIntervalGeneration();
 						scoreText.text += "\nlevel: "+GlobalConst.level;
 					}
 				}

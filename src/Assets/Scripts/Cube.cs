@@ -100,7 +100,7 @@ public class Cube : MonoBehaviour
 				{
 					DestroyCube(cubes[i]);
 					updateScore();
-					GlobalConst.updateIntervalgeneration();
+					GlobalConst.updateIntervalGeneration();
 					scoreText.text = "Score: "+GlobalConst.score;
 					scoreText.text += "\nLevel: "+GlobalConst.level;
 				}
@@ -118,7 +118,7 @@ public class Cube : MonoBehaviour
 					scoreText.text += " Bonus: x1.5";
 				}
 				GlobalConst.withoutError ++;
-				GlobalConst.updateIntervalgeneration();
+				GlobalConst.updateIntervalGeneration();
 				scoreText.text += "\nLevel: "+GlobalConst.level;
 			}
 			else

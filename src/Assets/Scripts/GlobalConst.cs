@@ -61,7 +61,7 @@ public class GlobalConst
 	/// <summary>
 	/// обновление интервала между генерициями.
 	/// </summary>
-	public static void updateIntervalgeneration()
+	public static void updateIntervalGeneration()
 	{
 		if(score > 0 && score-oldScore > intervalNewLevel)
 		{

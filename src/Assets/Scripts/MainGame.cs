@@ -40,7 +40,7 @@ public class MainGame : MonoBehaviour
 	{
 		GlobalConst.restart ();
 		Time.timeScale = 1;
-		GlobalConst.updateIntervalgeneration ();
+		GlobalConst.updateIntervalGeneration ();
 		newColor = getColorCube (false);
 		subTimer = GlobalConst.intervalGeneration / 9;
 	}
