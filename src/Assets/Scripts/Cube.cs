@@ -22,7 +22,7 @@ public class Cube : MonoBehaviour
 	// Update is called once per frame
 	void Update () 
 	{
-		bool generationCubes = true;
+		bool nothingBelow = true;
 		GameObject[] cubes = GameObject.FindGameObjectsWithTag("Cube");
 		if (gameObject.transform.position.x != 1 &&
 		    gameObject.transform.position.x != 2 &&
@@ -49,12 +49,12 @@ public class Cube : MonoBehaviour
 			   cubes[i].transform.position.x == gameObject.transform.position.x &&
 			   cubes[i].transform.position.y == gameObject.transform.position.y-1)
 			{
-				generationCubes = false;
+				nothingBelow = false;
 				break;
 			}
 		}
 
-		if(generationCubes && gameObject.transform.position.y > 0)
+		if(nothingBelow && gameObject.transform.position.y > 0)
 		{
 			gameObject.GetComponent<Rigidbody2D>().isKinematic = false;
 		}

@@ -109,8 +109,8 @@ public class GenerationCube : MonoBehaviour
 	/// </summary>
 	private static string getColorCube ()
 	{
-		int color = Random.Range(0,3);
-		switch(color)
+		int colorIndex = Random.Range(0,3);
+		switch(colorIndex)
 		{
 		case 0:
 			return "CubeRed";

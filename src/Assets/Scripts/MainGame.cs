@@ -16,7 +16,7 @@ public class MainGame : MonoBehaviour
 	/// <summary>
 	/// id cube времени.
 	/// </summary>
-	int nomerRemove = 9;
+	int segmentToRemove = 9;
 
 	/// <summary>
 	/// интервал времемни между удалениями время.
@@ -55,8 +55,8 @@ public class MainGame : MonoBehaviour
 		if(subTimer <= 0)
 		{
 			subTimer = GlobalConst.intervalChanges/9;
-			Destroy(GameObject.Find(nomerRemove+""));
-			nomerRemove--;
+			Destroy(GameObject.Find(segmentToRemove+""));
+			segmentToRemove--;
 		}
 		if (timer - Time.deltaTime/2 <= 0 && 0 <= timer + Time.deltaTime/2) 
 		{
@@ -71,7 +71,7 @@ public class MainGame : MonoBehaviour
 			GlobalConst.nowColorCube = newColor;
 			cube = (GameObject)Resources.Load("Prefab/"+GlobalConst.nowColorCube+"Static");
 			cube = (GameObject)UnityEngine.Object.Instantiate(cube);
-			nomerRemove = 9;
+			segmentToRemove = 9;
 		}
 	}
 
@@ -96,8 +96,8 @@ public class MainGame : MonoBehaviour
 	private string getColorCube (bool unique)
 	{
 		string color = string.Empty;
-		int colors = UnityEngine.Random.Range(0,3);
-		switch(colors)
+		int colorIndex = UnityEngine.Random.Range(0,3);
+		switch(colorIndex)
 		{
 		case 0:
 			color = "CubeRed";

@@ -3,7 +3,7 @@ using UnityEngine.UI;
 
 public class UIEvent : MonoBehaviour 
 {
-	int n = 1; // счетчик для повтора туториала.
+	int page = 1; // счетчик для повтора туториала.
 
 	public void Update ()
 	{
@@ -63,10 +63,10 @@ public class UIEvent : MonoBehaviour
 	/// </summary>
 	public void next ()
 	{
-		if (n == 1) 
+		if (page == 1) 
 		{
 			GameObject.Find("img2").GetComponent<Image>().enabled = true;
-			n = 2;
+			page = 2;
 		} 
 		else 
 		{
