@@ -43,8 +43,7 @@ public class GenerationCube : MonoBehaviour
 						if(cubes[i].transform.position.x == x)
 						{
 							Destroy(cubes[i]);
-							GameObject cube = (GameObject)Resources.Load("Prefab/CubeYellow");
-							cube = (GameObject)Instantiate(cube, new Vector2(x,y), new Quaternion());
+							Instantiate(Resources.Load("Prefab/CubeYellow"), new Vector2(x,y), new Quaternion());
 							return;
 						}
 					}
@@ -78,7 +77,7 @@ public class GenerationCube : MonoBehaviour
 		
 		GameObject[] cubes = GameObject.FindGameObjectsWithTag("Cube");
 		
-		cube = (GameObject)Instantiate(cube, new Vector2(x, getY(cubes, y, x)), new Quaternion());
+		Instantiate(cube, new Vector2(x, getY(cubes, y, x)), new Quaternion());
 		
 	}
 	

@@ -61,8 +61,7 @@ public class MainGame : MonoBehaviour
 		if (timer - Time.deltaTime/2 <= 0 && 0 <= timer + Time.deltaTime/2) 
 		{
 			newColor = getColorCube(true);
-			AudioSource audio = GetComponent<AudioSource>();
-			audio.Play ();
+			GetComponent<AudioSource>().Play ();
 		}
 		if( timer <= 0)
 		{
@@ -70,7 +69,7 @@ public class MainGame : MonoBehaviour
 			DestroyObject(cube);
 			GlobalConst.nowColorCube = newColor;
 			cube = (GameObject)Resources.Load("Prefab/"+GlobalConst.nowColorCube+"Static");
-			cube = (GameObject)UnityEngine.Object.Instantiate(cube);
+			cube = (GameObject)Instantiate(cube);
 			segmentToRemove = 9;
 		}
 	}
