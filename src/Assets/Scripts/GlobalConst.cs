@@ -4,12 +4,12 @@ public class GlobalConst
 {
 
 	/// <summary>
-	/// текущий color куба.
+	/// текущий цвет куба.
 	/// </summary>
 	public static string nowColorCube = string.Empty;
 
 	/// <summary>
-	/// scores.
+	/// очки.
 	/// </summary>
 	public static float score = 0;
 	
@@ -39,7 +39,7 @@ public class GlobalConst
 	private static float oldScore = 0;
 
 	/// <summary>
-	/// текущий level.
+	/// текущий уровень.
 	/// </summary>
 	public static int level = 1;
 

@@ -14,7 +14,7 @@ public class MainGame : MonoBehaviour
 	string newColor = string.Empty;
 
 	/// <summary>
-	/// id cube времени.
+	/// номер куба времени.
 	/// </summary>
 	int segmentToRemove = 9;
 
@@ -24,7 +24,7 @@ public class MainGame : MonoBehaviour
 	float subTimer;
 
 	/// <summary>
-	/// (не)существующий cube времени.
+	/// (не)существующий куб времени.
 	/// </summary>
 	GameObject cube;
 

@@ -43,7 +43,7 @@ public class UIEvent : MonoBehaviour
 	}
 
 	/// <summary>
-	/// выход на menu.
+	/// выход в меню.
 	/// </summary>
 	public void exitLevel ()
 	{
